@@ -17,7 +17,7 @@ public static class MergeUtility
         AccessTools.FieldRefAccess<DefInjectionPackage, Dictionary<string, DefInjectionPackage.DefInjection>>("injections");
  
     /// <summary>
-    /// Merges entries from fallbackLang into activeLang:
+    /// Merges entries from fallback into active:
     /// - keyedReplacements
     /// - stringFiles
     /// - defInjections

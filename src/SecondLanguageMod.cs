@@ -16,7 +16,7 @@ public class SecondLanguageMod : Mod
     private Vector2 scrollPosition;
 
     /// <summary>
-    /// Constructer, registration Harmony patches.
+    /// Constructor; registers the Harmony patches.
     /// </summary>
     /// <param name="pack">ModContentPack.</param>
     public SecondLanguageMod(ModContentPack pack) : base(pack)
